@@ -2096,6 +2096,30 @@ namespace Privenex.LibProcesoExcel
             return ncmStrings;
         }
         /// <summary>
+        /// The SUFIDOS rows that apply to a code: those of its chapter, heading, subheading and
+        /// position, looked up with the four keys of ObtenerListaStringConsultaSufijos. A blank
+        /// or too short code has none.
+        /// </summary>
+        public static List<SUFIDOS> BuscarSufijos(string ncm)
+        {
+            var MyLog = Privenex.Util.Log.MyLog.getLog();
+            MyLog.Debug("BuscarSufijos");
+
+            if (string.IsNullOrWhiteSpace(ncm) || ncm.Length < 8)
+                return new List<SUFIDOS>();
+            var claves = ObtenerListaStringConsultaSufijos(ncm);
+            using (var ctx = new ContextoDBNcm(ConnectionStringNCM))
+                return ctx.SUFIDOS.Where(s => claves.Contains(s.POSICION)).ToList();
+        }
+        /// <summary>
+        /// The distinct two-letter families the code requires. For example, AA00, AB01 and AB02
+        /// give ["AA","AB"].
+        /// </summary>
+        public static string[] BuscarSufijosDistintos(string ncm)
+        {
+            return BuscarSufijos(ncm).Select(s => s.SUFIJO.Substring(0, 2)).Distinct().ToArray();
+        }
+        /// <summary>
         /// Returns the value inside the first "XX(value)" of the family, or "" when there is none
         /// or it is empty. For example, "AB" in "AA(S)-AB(X1)-" gives "X1".
         /// </summary>
@@ -2778,9 +2802,20 @@ namespace Privenex.LibProcesoExcel
             int ordinal = dr.GetOrdinal(column);
             return !dr.IsDBNull(ordinal) && dr.GetBoolean(ordinal);
         }
+        /// <summary>
+        /// The IDGrupo of the group with that name, compared as ExisteGrupo compares names. An
+        /// unknown name gives 0.
+        /// </summary>
         public int ObtenerIdGrupo(string NombreGrupo)
         {
-            return 0;
+            using (SqlConnection conn = new SqlConnection(ConnectionString))
+            using (SqlCommand cmd = new SqlCommand("SELECT IDGrupo FROM ConfigExcelGrupos WHERE UPPER(Nombre) = UPPER(@Nombre)", conn))
+            {
+                conn.Open();
+                cmd.Parameters.AddWithValue("@Nombre", NombreGrupo);
+                object result = cmd.ExecuteScalar();
+                return result == null ? 0 : Convert.ToInt32(result);
+            }
         }
         //Configuracion grupos usuarios
         public DataTable ObtenerOpcionesGrupo(string seccion, int idGrupo)

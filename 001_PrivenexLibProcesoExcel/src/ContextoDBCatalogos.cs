@@ -69,7 +69,7 @@ namespace Privenex.LibProcesoExcel
                 // IDARTICULO is read by reflection because the failing entity may be of any mapped
                 // type. It yields null when that type has no such property.
                 var sb = ex.EntityValidationErrors.SelectMany(x => x.ValidationErrors.Select(e => new { e.ErrorMessage, IdArticulo = x.Entry.Entity.GetType().GetProperty("IDARTICULO")?.GetValue(x.Entry.Entity, null) }));
-                Log.Logger.Fatal(string.Join("", sb.Select(e => string.Format("IDARTICULO: {0}, Error: {1}\n", e.IdArticulo, e.ErrorMessage))));
+                Util.Log.Logger.Fatal(string.Join("", sb.Select(e => string.Format("IDARTICULO: {0}, Error: {1}\n", e.IdArticulo, e.ErrorMessage))));
                 // A bare throw keeps the original stack trace for the caller.
                 throw;
             }

@@ -1,5 +1,3 @@
-using DamNet;
-using DamNet.Reflection;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 

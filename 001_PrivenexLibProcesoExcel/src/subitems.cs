@@ -1,7 +1,4 @@
 using Privenex.Util;
-using DamNet;
-using DamNet.Exceptions;
-using DamNet.Reflection;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,0 +1,511 @@
+-- Schema of the tables the library's contexts and SQL use, in SQL Server's T-SQL.
+-- The entity tables follow the Entity Framework model (attributes and configurations); the
+-- ConfigExcel*, sta and version tables are those the library reads with plain SQL.
+create table [dbo].[ArticuloExcel] (
+    [InternoNro] nvarchar(50) not null,
+    [LineaNro] int not null,
+    [ArticuloNro] nvarchar(200) null,
+    [CatalogoNro] nvarchar(max) null,
+    [FacturaNro] nvarchar(max) null,
+    [Descripcion] nvarchar(max) null,
+    [UnidadDeclarada] nvarchar(max) null,
+    [UnidadEstadistica] nvarchar(max) null,
+    [Unitario] decimal(18, 2) not null,
+    [Total] decimal(18, 2) not null,
+    [PaisOrigen] nvarchar(max) null,
+    [PaisProcedencia] nvarchar(max) null,
+    [KgNeto] decimal(18, 2) not null,
+    [KgNetoUnitario] decimal(18, 2) null,
+    [NCM] nvarchar(max) null,
+    [EstadoNCM] nvarchar(max) null,
+    [NCMCatalogo] nvarchar(max) null,
+    [CantidadDeclarada] decimal(18, 2) not null,
+    [CantidadEstadistica] decimal(18, 2) not null,
+    [UnidadEspecifica] nvarchar(max) null,
+    [CantidadEspecifica] decimal(18, 2) null,
+    [Sufijos] nvarchar(200) null,
+    [PaisOrigenMaria] nvarchar(max) null,
+    [PaisProcedenciaMaria] nvarchar(max) null,
+    [DescripcionMaria] nvarchar(max) null,
+    [Marca] nvarchar(max) null,
+    [Modelo] nvarchar(max) null,
+    [FechaVencimiento] nvarchar(max) null,
+    [Presentacion] nvarchar(max) null,
+    [FechaEmbarque] datetime null,
+    [FechaArribo] datetime null,
+    [EstadoMercaderia] nvarchar(max) null,
+    [EstadoArticulo] nvarchar(max) null,
+    [Filler] nvarchar(max) null,
+    [DJCP] nvarchar(max) null,
+    [InsumosAConsumo] decimal(18, 2) null,
+    [InsumosTemporales] decimal(18, 2) null,
+    [SufijoABAI] nvarchar(max) null,
+    [SufijoAE] nvarchar(max) null,
+    [SufijoAF] nvarchar(max) null,
+    [SufijoAG] nvarchar(max) null,
+    [SufijoAH] nvarchar(max) null,
+    [SufijoAI] nvarchar(max) null,
+    [SufijoAR] nvarchar(max) null,
+    [SufijoAS] nvarchar(max) null,
+    [AjusteIncluir] decimal(18, 2) null,
+    [AjusteDeducir] decimal(18, 2) null,
+    [Otros] nvarchar(max) null,
+    [SufijoAC] nvarchar(max) null,
+    [SufijoZA] int null,
+    [SufijoZB] int null,
+    [SufijoZC] int null,
+    [SufijoZD] int null,
+    [SufijoZE] int null,
+    [SufijoZF] int null,
+    [SufijoZG] int null,
+    primary key ([InternoNro], [LineaNro])
+);
+create table [dbo].[CampoExcel] (
+    [Campo] nvarchar(128) not null,
+    [Habilitado] bit not null,
+    primary key ([Campo])
+);
+create table [dbo].[CamposCaratulaExcel] (
+    [Id] int not null identity,
+    [InternoNro] nvarchar(50) null,
+    [Campo] nvarchar(max) null,
+    [Columna] int not null,
+    primary key ([Id])
+);
+create table [dbo].[CamposModelosExcel] (
+    [Id] int not null identity,
+    [IdModelo] int not null,
+    [Campo] nvarchar(max) null,
+    [Columna] int not null,
+    primary key ([Id])
+);
+create table [dbo].[caratula] (
+    [interno] nvarchar(40) not null,
+    [idsubreg] nvarchar(10) null,
+    [idaduana] nvarchar(4) null,
+    [idaduanasal] nvarchar(4) null,
+    [cuitcliente] nvarchar(11) null,
+    [cuitdespaduana] nvarchar(11) null,
+    [idvendedor] varchar(50) null,
+    [fobdivisas] money null,
+    [fobcoddivisas] nvarchar(3) null,
+    [fobdivcambio] float null,
+    [fletedivisas] money null,
+    [fletecoddivisas] nvarchar(3) null,
+    [fletedivcambio] float null,
+    [segurodivisas] money null,
+    [segurocoddivisas] nvarchar(3) null,
+    [seguroporcentaje] money null,
+    [segurodivcambio] float null,
+    [valoraprorratear] money null,
+    [ajusteincluir] money null,
+    [ajustededucir] money null,
+    [idcondiciondeventa] nvarchar(3) null,
+    [idpaisdestino] nvarchar(5) null,
+    [motivodestsuspensiva] varchar(11) null,
+    [autorizdestsuspensiva] varchar(11) null,
+    [plazoautorizacion] nvarchar(15) null,
+    [cierreventa] smalldatetime null,
+    [facilidadpago] nvarchar(20) null,
+    [facturas] nvarchar(1) null,
+    [factura1] nvarchar(90) null,
+    [factura2] nvarchar(90) null,
+    [factura3] nvarchar(90) null,
+    [factura4] nvarchar(90) null,
+    [factura5] nvarchar(90) null,
+    [factura6] nvarchar(90) null,
+    [factura7] nvarchar(90) null,
+    [factura8] nvarchar(90) null,
+    [factura9] nvarchar(90) null,
+    [factura10] nvarchar(90) null,
+    [fecha] smalldatetime null,
+    [factorconver] money null,
+    [via] nvarchar(1) null,
+    [cuittrans] nvarchar(20) null,
+    [trans] nvarchar(80) null,
+    [venemb] nvarchar(80) null,
+    [bandera] nvarchar(3) null,
+    [puertoemb] nvarchar(60) null,
+    [MARCABUL] nvarchar(40) null,
+    [BULNRO] nvarchar(255) null,
+    [BULCOD] nvarchar(2) null,
+    [BULTIP] nvarchar(1) null,
+    [BULPES] float null,
+    [BULDES] nvarchar(255) null,
+    [DCEstMerc] nvarchar(1) null,
+    [DCforzarEstMerc] nvarchar(1) null,
+    [DCPaisOrigen] nvarchar(3) null,
+    [DCForzarPaisOrigen] nvarchar(1) null,
+    [DCPaisDestino] nvarchar(3) null,
+    [DCStandard] nvarchar(1) null,
+    [DCRegalias] nvarchar(1) null,
+    [DCKgNeto] float null,
+    [DCComExt] float null,
+    [DCBancos] nvarchar(10) null,
+    [fechaembarque] nvarchar(10) null,
+    [ONCCAAcuerdo] varchar(7) null,
+    [ONCCAElaborador] varchar(7) null,
+    [ONCCAEspecie] varchar(7) null,
+    [ONCCAFaneador] varchar(7) null,
+    [ONCCAMatadero] varchar(7) null,
+    [ONCCAMeccoorgbio] varchar(7) null,
+    [ONCCARes3106] varchar(7) null,
+    [ONCCASisPro] varchar(7) null,
+    [ONCCACategoria] varchar(7) null,
+    [ONCCACortes] varchar(7) null,
+    [ONCCAHabilitado] varchar(1) null,
+    [fechaalta] datetime null,
+    [OpcionesIVa] varchar(10) null,
+    [OpcionesGanancias] varchar(10) null,
+    [Anexo_Vendedor] nvarchar(50) null,
+    [DATOCOMPRADOR] varchar(40) null,
+    [NROTRANSINTER] varchar(30) null,
+    [gastos_anteriores_fob] float null,
+    [gastos_posteriores_fob] float null,
+    [DJAI_FECHA_EMB_APROX] datetime null,
+    [DJAI_FECHA_ARRIB_APROX] datetime null,
+    [DC_DJAI_ForzarDescripcionMercaderia] nvarchar(1) null,
+    [DC_DJAI_DescripcionMercaderia] nvarchar(400) null,
+    [identificador_externo] varchar(50) null,
+    [CUITTRANSPORT] varchar(11) null,
+    [DJAI_FECHA_GIRO_DIV] varchar(25) null,
+    [DJAI_OTRO_GIRDIV] varchar(25) null,
+    [DJAI_PORCEN_GIRO] varchar(25) null,
+    [DJAI_TERCEROCUIT] varchar(25) null,
+    [idempresa] int not null,
+    [MercaderiaImpresionCaratula] varchar(200) null,
+    [idpaisfacturacion] varchar(5) null,
+    primary key ([interno])
+);
+create table [dbo].[CaratulaExcel] (
+    [InternoNro] nvarchar(50) not null,
+    [UsuarioCreacion] nvarchar(max) null,
+    [FechaCreacion] datetime not null,
+    [Catalogo] nvarchar(max) null,
+    [PrimeraFila] int null,
+    [UltimaFila] int null,
+    [UnidadPorDefecto] nvarchar(max) null,
+    [Marca] nvarchar(max) null,
+    [ForzarMarca] bit null,
+    [DarFormatoNCM] bit null,
+    [EliminarGuionesNroArticulo] bit null,
+    [Presentacion] nvarchar(max) null,
+    [ForzarPresentacion] bit null,
+    [MantenerSufijosExcel] bit null,
+    [AgregarArtsNuevosAlCatalogo] bit null,
+    [ActualizarArtsDelCatalogo] bit null,
+    [IncluirFillerDelCatalogo] bit null,
+    primary key ([InternoNro])
+);
+create table [dbo].[estadomercaderia] (
+    [id] nvarchar(128) not null,
+    [Descripcion] nvarchar(max) null,
+    primary key ([id])
+);
+create table [dbo].[MapeoEstadoMercaderiaAduana] (
+    [CodigoEstadoExcel] nvarchar(50) not null,
+    [CodigoEstadoSintia] nvarchar(5) not null,
+    primary key ([CodigoEstadoExcel])
+);
+create table [dbo].[MapeoPaisAduana] (
+    [CodigoPaisExcel] nvarchar(50) not null,
+    [CodigoPaisAduana] nvarchar(5) not null,
+    primary key ([CodigoPaisExcel])
+);
+create table [dbo].[MapeoUnidadAduana] (
+    [CodigoUnidadExcel] nvarchar(50) not null,
+    [CodigoUnidadSintia] nvarchar(5) not null,
+    primary key ([CodigoUnidadExcel])
+);
+create table [dbo].[ModelosExcel] (
+    [Id] int not null identity,
+    [Nombre] nvarchar(max) null,
+    [NroFilaEncabezado] int not null,
+    primary key ([Id])
+);
+create table [dbo].[PAIS] (
+    [id] nvarchar(3) not null,
+    primary key ([id])
+);
+create table [dbo].[subitems] (
+    [id] int not null identity,
+    [interno] nvarchar(40) null,
+    [IdCatalogo] nvarchar(40) null,
+    [IDARTICULO] nvarchar(80) null,
+    [ncm] nvarchar(15) null,
+    [IdUnidad] nvarchar(2) null,
+    [Cantidad] float null,
+    [Preciounitario] money null,
+    [Estadistica] nvarchar(2) null,
+    [valorrelacionestadistica] float null,
+    [IdPais] nvarchar(3) null,
+    [EstadoMerc] nvarchar(1) null,
+    [descripcion] nvarchar(4000) null,
+    [Biendeuso] nvarchar(1) null,
+    [codprorrateo] nvarchar(30) null,
+    [insumostemp] float null,
+    [insumosacons] float null,
+    [cancelaciones] nvarchar(20) null,
+    [cancCantidad] nvarchar(10) null,
+    [cancnroitem] nvarchar(15) null,
+    [cancnrosubitem] nvarchar(15) null,
+    [deresp] nvarchar(50) null,
+    [valorderesp] money null,
+    [SUFIJOS] nvarchar(255) null,
+    [lapi] nvarchar(1) null,
+    [KGNETO] float null,
+    [KGBRUTO] float null,
+    [FOB] float null,
+    [SBTREI] float null,
+    [ITFILLER] nvarchar(max) null,
+    [otros] nvarchar(1000) null,
+    [codigoean] nvarchar(28) null,
+    [ONCCACategoria] nvarchar(7) null,
+    [ONCCACortes] nvarchar(7) null,
+    [idext] int null,
+    [certorig] nvarchar(255) null,
+    [ctit] nvarchar(20) null,
+    [tipoitem] nvarchar(1) null,
+    [idpaisproc] nvarchar(4) null,
+    [idexportacion] int null,
+    [ajusteincluir] float null,
+    [ajustededucir] float null,
+    [naladisa] nvarchar(10) null,
+    [Descripcion_Maria] nvarchar(400) null,
+    [factura_nro] nvarchar(30) null,
+    [itventajas] nvarchar(1) null,
+    [NROITEM] nvarchar(4) null,
+    [NROSUBITEM] nvarchar(4) null,
+    [item_asociado] int null,
+    [CodArtAlternativo] nvarchar(50) null,
+    [IDNormasOrigenNCM] nvarchar(10) null,
+    [IDNormasOrigenNALADISA] nvarchar(10) null,
+    primary key ([id])
+);
+create table [dbo].[TipoArticuloExcel] (
+    [CodigoTipo] nvarchar(128) not null,
+    [Ncm] nvarchar(max) null,
+    [AColor] bit null,
+    primary key ([CodigoTipo])
+);
+create table [dbo].[unidades] (
+    [id] nvarchar(2) not null,
+    primary key ([id])
+);
+alter table [dbo].[ArticuloExcel] add constraint [ArticuloExcel_Caratula] foreign key ([InternoNro]) references [dbo].[CaratulaExcel]([InternoNro]) on delete cascade;
+alter table [dbo].[CamposCaratulaExcel] add constraint [CamposCaratulaExcel_Caratula] foreign key ([InternoNro]) references [dbo].[CaratulaExcel]([InternoNro]);
+alter table [dbo].[CamposModelosExcel] add constraint [CamposModelosExcel_Modelo] foreign key ([IdModelo]) references [dbo].[ModelosExcel]([Id]) on delete cascade;
+create table [dbo].[ncm] (
+    [001] varchar(10) not null,
+    [002] varchar(3) not null,
+    [003] varchar(1) not null,
+    [004] nvarchar(254) null,
+    [005] nvarchar(254) null,
+    [006] nvarchar(254) null,
+    [007] nvarchar(254) null,
+    [008] nvarchar(254) null,
+    [009] nvarchar(254) null,
+    [010] nvarchar(254) null,
+    [011] nvarchar(1) null,
+    [012] nvarchar(2) null,
+    [013] nvarchar(1) null,
+    [014] nvarchar(1) null,
+    [015] nvarchar(5) null,
+    [016] nvarchar(5) null,
+    [017] nvarchar(5) null,
+    [018] nvarchar(5) null,
+    [019] nvarchar(5) null,
+    [020] nvarchar(10) null,
+    [021] nvarchar(5) null,
+    [022] nvarchar(5) null,
+    [023] nvarchar(5) null,
+    [024] nvarchar(5) null,
+    [025] nvarchar(5) null,
+    [026] nvarchar(5) null,
+    [027] nvarchar(1) null,
+    [028] nvarchar(1) null,
+    [029] nvarchar(3) null,
+    [030] nvarchar(18) null,
+    [031] nvarchar(18) null,
+    [032] nvarchar(18) null,
+    [033] nvarchar(18) null,
+    [034] nvarchar(18) null,
+    [035] nvarchar(18) null,
+    [036] nvarchar(18) null,
+    [037] nvarchar(18) null,
+    [038] nvarchar(18) null,
+    [039] nvarchar(36) null,
+    [040] nvarchar(1) null,
+    [041] nvarchar(1) null,
+    [042] nvarchar(1) null,
+    [043] nvarchar(1) null,
+    [044] nvarchar(1) null,
+    [045] nvarchar(1) null,
+    [046] nvarchar(1) null,
+    [047] nvarchar(1) null,
+    [048] nvarchar(1) null,
+    [049] nvarchar(1) null,
+    [050] nvarchar(1) null,
+    [051] nvarchar(1) null,
+    [052] nvarchar(1) null,
+    [053] nvarchar(1) null,
+    [054] nvarchar(1) null,
+    [055] nvarchar(1) null,
+    [056] nvarchar(1) null,
+    [057] nvarchar(1) null,
+    [058] nvarchar(1) null,
+    [059] nvarchar(1) null,
+    [060] nvarchar(1) null,
+    [061] nvarchar(1) null,
+    [062] nvarchar(1) null,
+    [063] nvarchar(6) null,
+    [064] nvarchar(1) null,
+    [065] nvarchar(11) null,
+    [066] nvarchar(5) null,
+    [067] nvarchar(5) null,
+    [068] nvarchar(1) null,
+    [069] nvarchar(1) null,
+    [070] nvarchar(1) null,
+    [071] nvarchar(1) null,
+    [072] nvarchar(1) null,
+    [073] nvarchar(1) null,
+    [074] nvarchar(1) null,
+    [075] nvarchar(1) null,
+    [076] nvarchar(1) null,
+    [POSICION_ARANCELARIA] nvarchar(15) null,
+    primary key ([001], [002], [003])
+);
+create table [dbo].[SUFIDOS] (
+    [POSICION] varchar(15) not null,
+    [SUFIJO] varchar(4) not null,
+    primary key ([POSICION], [SUFIJO])
+);
+create table [dbo].[catalogo] (
+    [idcatalogo] nvarchar(20) not null,
+    [descripcion] nvarchar(100) null,
+    [sufijoAA] varchar(20) null,
+    primary key ([idcatalogo])
+);
+create table [dbo].[catarticulos] (
+    [IdCatalogo] nvarchar(20) not null,
+    [IDARTICULO] nvarchar(80) not null,
+    [ncm] nvarchar(max) null,
+    [IdUnidad] nvarchar(2) null,
+    [Cantidad] float null,
+    [Preciounitario] float null,
+    [Estadistica] nvarchar(2) null,
+    [valorrelacionestadistica] float null,
+    [IdPais] nvarchar(3) null,
+    [EstadoMerc] nvarchar(1) null,
+    [Sufijos] nvarchar(255) null,
+    [descripcion] nvarchar(4000) null,
+    [Biendeuso] nvarchar(1) null,
+    [codprorrateo] nvarchar(30) null,
+    [insumostemp] nvarchar(20) null,
+    [insumosacons] nvarchar(20) null,
+    [cancelaciones] nvarchar(20) null,
+    [cancCantidad] nvarchar(10) null,
+    [cancnroitem] nvarchar(15) null,
+    [cancnrosubitem] nvarchar(15) null,
+    [deresp] nvarchar(50) null,
+    [valorderesp] nvarchar(50) null,
+    [lapi] nvarchar(1) null,
+    [KGNETO] float null,
+    [FOB] float null,
+    [ITFILLER] nvarchar(max) null,
+    [otros] nvarchar(1000) null,
+    [codigoean] nvarchar(14) null,
+    [ArtKgUnitario] float null,
+    [ONCCACategoria] varchar(7) null,
+    [ONCCACortes] varchar(7) null,
+    [usuario] varchar(200) null,
+    [fecha] datetime null,
+    [estado] varchar(20) null,
+    [idpaisproc] varchar(4) null,
+    [naladisa] varchar(10) null,
+    [Descripcion_Maria] nvarchar(400) null,
+    [observacion1] nvarchar(4000) null,
+    [observacion2] nvarchar(4000) null,
+    [observacion3] nvarchar(4000) null,
+    [observacion4] nvarchar(4000) null,
+    [observacion5] nvarchar(4000) null,
+    [observacion6] nvarchar(4000) null,
+    [observacion7] nvarchar(4000) null,
+    [observacion8] nvarchar(4000) null,
+    [observacion9] nvarchar(4000) null,
+    [IDNormasOrigenNCM] nvarchar(10) null,
+    [IDNormasOrigenNALADISA] nvarchar(10) null,
+    primary key ([IdCatalogo], [IDARTICULO])
+);
+create table [dbo].[informacion] (
+    [Id] nvarchar(128) not null,
+    [Descripcion] nvarchar(max) null,
+    primary key ([Id])
+);
+create table [dbo].[articulo_informacion] (
+    [idcatalogo] nvarchar(20) not null,
+    [idarticulo] nvarchar(80) not null,
+    [ID] nvarchar(128) not null,
+    [descripcion] nvarchar(max) null,
+    [valor] nvarchar(max) null,
+    primary key ([idcatalogo], [idarticulo], [ID])
+);
+create table [dbo].[Intervenciones] (
+    [GeneradorId] int not null identity,
+    [Nombre] nvarchar(max) null,
+    primary key ([GeneradorId])
+);
+create table [dbo].[IntervencionesCatarticulos] (
+    [IdCatalogo] nvarchar(20) not null,
+    [IdArticulo] nvarchar(80) not null,
+    [IdIntervencion] int not null,
+    primary key ([IdCatalogo], [IdArticulo], [IdIntervencion])
+);
+alter table [dbo].[IntervencionesCatarticulos] add constraint [catarticulos_IntervencionesCatarticulos] foreign key ([IdCatalogo], [IdArticulo]) references [dbo].[catarticulos]([IdCatalogo], [IDARTICULO]) on delete cascade;
+alter table [dbo].[articulo_informacion] add constraint [InformacionAdicionalCatarticulos_catarticulos] foreign key ([idcatalogo], [idarticulo]) references [dbo].[catarticulos]([IdCatalogo], [IDARTICULO]) on delete cascade;
+create table [dbo].[ConfigExcelGrupos] (
+    [IDGrupo] int not null identity,
+    [Nombre] nvarchar(100) not null,
+    [Descripcion] nvarchar(200) null,
+    [GrupoFijo] bit not null,
+    primary key ([IDGrupo])
+);
+create table [dbo].[ConfigExcelUsuarios] (
+    [IDUsuario] int not null identity,
+    [Nombre] nvarchar(100) null,
+    [UserName] nvarchar(100) not null,
+    [IDGrupo] int not null,
+    primary key ([IDUsuario])
+);
+create table [dbo].[ConfigExcelOpciones] (
+    [Seccion] nvarchar(50) not null,
+    [Parametro] nvarchar(100) not null,
+    [IDGrupo] int not null,
+    [Habilitado] varchar(1) null,
+    [Valor] nvarchar(200) null,
+    [CtrlName] nvarchar(100) null,
+    [CtrlType] nvarchar(50) null,
+    primary key ([Seccion], [Parametro], [IDGrupo])
+);
+create table [dbo].[ConfigExcelCatalogos] (
+    [IDCatalogo] nvarchar(20) not null,
+    [IDGrupo] int not null,
+    [Visible] bit not null,
+    [Editable] bit not null,
+    primary key ([IDCatalogo], [IDGrupo])
+);
+create table [dbo].[sta] (
+    [id] nvarchar(10) not null,
+    primary key ([id])
+);
+create table [dbo].[version] (
+    [propiedad] nvarchar(50) not null,
+    [valor] nvarchar(50) null,
+    primary key ([propiedad])
+);
+-- The fixed groups: 1 administrators (the template of options and catalog rights), 2 new users
+-- and 3 read-only; and the schema version the program checks.
+insert into [dbo].[ConfigExcelGrupos] ([Nombre], [Descripcion], [GrupoFijo]) values (N'ADMINISTRADORES', N'Administradores', 1);
+insert into [dbo].[ConfigExcelGrupos] ([Nombre], [Descripcion], [GrupoFijo]) values (N'NUEVOS', N'Usuarios nuevos', 1);
+insert into [dbo].[ConfigExcelGrupos] ([Nombre], [Descripcion], [GrupoFijo]) values (N'CONSULTA', N'Solo consulta', 1);
+insert into [dbo].[version] ([propiedad], [valor]) values (N'procExcel', N'1');
