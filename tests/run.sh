@@ -1,0 +1,10 @@
+#!/usr/bin/env bash
+# The one test command: builds everything, starts PostgreSQL and the SQL Server stand-in, runs the
+# xunit tests under Mono (windows under Xvfb) and stops the services again.
+set -eu
+cd "$(dirname "$0")/.."
+dotnet build Privenex.slnx -v q -nologo
+bash stubs/servicios.sh start
+trap 'bash stubs/servicios.sh stop' EXIT
+export MONO_IOMAP=all
+xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/Privenex.Tests.dll "$@"
