@@ -2276,7 +2276,7 @@ namespace Privenex.LibProcesoExcel
             using (var ctx = new ContextoDB(ConnectionString))
             using (var transaccion = ctx.Database.BeginTransaction(System.Data.IsolationLevel.ReadCommitted))
             {
-                articulos = ctx.ArticulosExcel.Where(a => nrosInternos.Contains(a.Caratula.InternoNro)).ToList();
+                articulos = ctx.ArticulosExcel.Include(a => a.Caratula).Where(a => nrosInternos.Contains(a.Caratula.InternoNro)).ToList();
                 int progreso = 0;
                 int total = articulos.Count();
                 dialogo.SetMaximo(total);

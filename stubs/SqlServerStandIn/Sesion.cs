@@ -48,7 +48,11 @@ class Sesion(TcpClient cliente, string cadenaPostgres)
                 Enviar(s.ToArray());
             }
         }
-        catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException) { }
+        catch (Exception e) when (e is not (IOException or SocketException or ObjectDisposedException))
+        {
+            Console.Error.WriteLine("Session " + spid + " closed: " + e);
+        }
+        catch (Exception) { }
         finally
         {
             pg?.Dispose();
@@ -430,6 +434,15 @@ class Lector(byte[] datos)
                     b = Tomar(n);
                 }
                 return (NpgsqlDbType.Text, unicode ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b));
+            }
+            case 0x63: case 0x23:
+            {
+                Int();
+                Tomar(5);
+                int n = Int();
+                if (n == -1) return (NpgsqlDbType.Text, null);
+                var b = Tomar(n);
+                return (NpgsqlDbType.Text, tipo == 0x63 ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b));
             }
             case 0x26:
             {
