@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Data.SqlClient;
 using System.Threading;
 using Privenex.DamNet;
@@ -75,16 +76,29 @@ namespace Privenex.Tests
 
     static class Ventanas
     {
-        /// <summary>Runs the action on an STA thread, as the program's windows run, and rethrows its failure.</summary>
+        static readonly BlockingCollection<Action> pendientes = new BlockingCollection<Action>();
+
+        /// <summary>
+        /// Runs the action on the one STA thread that all the tests' windows share, as the
+        /// program's windows share its UI thread, and rethrows its failure.
+        /// </summary>
         public static void EnSta(Action accion)
         {
             Exception error = null;
-            var hilo = new Thread(() => { try { accion(); } catch (Exception e) { error = e; } });
-            hilo.SetApartmentState(ApartmentState.STA);
-            hilo.Start();
-            hilo.Join();
+            using (var hecho = new ManualResetEventSlim())
+            {
+                pendientes.Add(() => { try { accion(); } catch (Exception e) { error = e; } finally { hecho.Set(); } });
+                hecho.Wait();
+            }
             if (error != null)
                 throw new Exception("Fallo en el hilo de ventanas", error);
+        }
+
+        static Ventanas()
+        {
+            var hilo = new Thread(() => { foreach (var a in pendientes.GetConsumingEnumerable()) a(); }) { IsBackground = true };
+            hilo.SetApartmentState(ApartmentState.STA);
+            hilo.Start();
         }
     }
 }
