@@ -193,12 +193,15 @@ namespace Privenex.Tests
         [Fact]
         public void EnviarCaratula_RechazaHojasConErroresOVacias()
         {
-            var conErrores = Caratula(Articulo(1, "6109.10.00.100A"), Articulo(2, "9999.99.99.999Z"));
-            AccesoDatos.ValidarCaratula(false, null, conErrores, new Progreso());
-            AccesoDatos.CrearCaratulaExcelEnBaseDeDatos(conErrores, new Progreso());
-            var e = Assert.Throws<InvalidOperationException>(() => AccesoDatos.EnviarCaratulaASintia(conErrores.InternoNro, null, null, new Progreso()));
+            var caratula = Caratula(Articulo(1, "6109.10.00.100A"), Articulo(2, "6109.10.00.100A"));
+            AccesoDatos.ValidarCaratula(false, null, caratula, new Progreso());
+            AccesoDatos.CrearCaratulaExcelEnBaseDeDatos(caratula, new Progreso());
+            AccesoDatos.EnviarCaratulaASintia(caratula.InternoNro, null, null, new Progreso());
+            // An article edited into an error: the new sending is refused and the sent sheet stays.
+            AccesoDatos.ActualizarArticuloExcel(caratula.InternoNro, 2, EstadoNCM.Archivo, null, null, "9999.99.99.999Z", null, "10", "07");
+            var e = Assert.Throws<InvalidOperationException>(() => AccesoDatos.EnviarCaratulaASintia(caratula.InternoNro, null, null, new Progreso()));
             Assert.Equal("La carátula tiene artículos con errores", e.Message);
-            Assert.False(AccesoDatos.CaratulaSintiaYaFueEnviada(conErrores.InternoNro));
+            Assert.Equal(2L, Convert.ToInt64(Bd.Valor("SELECT COUNT(*) FROM subitems WHERE interno = @p0", caratula.InternoNro)));
 
             var vacia = Caratula();
             AccesoDatos.CrearCaratulaExcelEnBaseDeDatos(vacia, new Progreso());

@@ -7,4 +7,5 @@ dotnet build Privenex.slnx -v q -nologo
 bash stubs/servicios.sh start
 trap 'bash stubs/servicios.sh stop' EXIT
 export MONO_IOMAP=all
-xvfb-run -a mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/Privenex.Tests.dll "$@"
+paquetes=$(dotnet nuget locals global-packages -l | sed "s/^global-packages: //")
+xvfb-run -a mono "$paquetes/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Debug/Privenex.Tests.dll "$@"
