@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using Privenex.LibProcesoExcel;
 using Xunit;
@@ -17,6 +18,39 @@ namespace Privenex.Tests
             Assert.False(AccesoDatos.DBVersionOK(0));
             // The connections opened since then reach the database under the application's name.
             Assert.True((int)Bd.Valor("SELECT COUNT(*) FROM pg_stat_activity WHERE application_name = @p0", "PrivenexTests") > 0);
+        }
+
+        [Fact]
+        public void Conexion_SinDataAccessConfig_NoSePuedeConectar()
+        {
+            // A program folder without DataAccessConfig, in its own application domain.
+            var carpeta = Path.Combine(Path.GetTempPath(), Bd.Nuevo("SinConfig"));
+            Directory.CreateDirectory(carpeta);
+            foreach (var dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+                File.Copy(dll, Path.Combine(carpeta, Path.GetFileName(dll)));
+            var dominio = AppDomain.CreateDomain("SinConfig", null, new AppDomainSetup { ApplicationBase = carpeta });
+            try
+            {
+                dominio.DoCallBack(BuscarCatalogo);
+                Assert.Equal("No se pudo conectarse con la base de datos. Por favor, verifique que el archivo DataAccessConfig exista y esté correctamente configurado", dominio.GetData("error"));
+            }
+            finally
+            {
+                AppDomain.Unload(dominio);
+                Directory.Delete(carpeta, true);
+            }
+        }
+
+        static void BuscarCatalogo()
+        {
+            try
+            {
+                AccesoDatos.ExisteCatalogo("X");
+            }
+            catch (TypeInitializationException e)
+            {
+                AppDomain.CurrentDomain.SetData("error", e.InnerException.Message);
+            }
         }
 
         [Fact]
@@ -71,6 +105,16 @@ namespace Privenex.Tests
             Assert.Equal("Usado - 9", AccesoDatos.BuscarEstadosMercaderia().Single(e => e.id == "9").idConDescripcion);
             Assert.Equal(new[] { "EC01", "IC04" }, AccesoDatos.BuscarSubregimenes());
             Assert.Equal(new[] { "Alfa SA", "Zeta SA" }, AccesoDatos.BuscarEmpresas().Select(e => e.Nombre));
+            // Without the ALPHAGENERICA database there are no companies.
+            Bd.Ejecutar("DELETE FROM master.dbo.sysdatabases WHERE [name] = 'ALPHAGENERICA'");
+            try
+            {
+                Assert.Empty(AccesoDatos.BuscarEmpresas());
+            }
+            finally
+            {
+                Bd.Ejecutar("INSERT INTO master.dbo.sysdatabases ([name]) VALUES ('ALPHAGENERICA')");
+            }
             Assert.Contains(AccesoDatos.BuscarTodosLosInternosJBADisponibles(ListSortDirection.Ascending), o => o.Carpeta == "JBA-1");
             // Only enabled fields, plus the empty choice first.
             var campos = AccesoDatos.CamposHabilitados().Select(c => c.Key).ToList();
