@@ -43,10 +43,11 @@ namespace Privenex.Tests
                 {
                     padre.Show();
                     var errores = new List<string>();
-                    System.Drawing.Point ubicacion = default;
+                    int ubicacion = 0, esperada = 0;
                     Responder(padre, (dialogo, texto, ok) =>
                     {
-                        ubicacion = dialogo.Location;
+                        ubicacion = dialogo.Location.X;
+                        esperada = Math.Min(padre.Location.X + padre.Width, Screen.PrimaryScreen.WorkingArea.Width - dialogo.Width - 50);
                         foreach (var malo in new[] { "1(2", "12a", "" })
                         {
                             texto.Text = malo;
@@ -61,7 +62,7 @@ namespace Privenex.Tests
                     Assert.Equal(DialogResult.OK, resultado);
                     Assert.Equal("000042", cadena);
                     Assert.Equal(new[] { "No se pueden ingresar parentesis o guiones", "Sólo se permiten ingresar números enteros", "Debe ingresar un valor" }, errores);
-                    Assert.Equal(padre.Location.X + padre.Width, ubicacion.X);
+                    Assert.Equal(esperada, ubicacion);
 
                     // Without soloDigitos the text comes back as typed; more than 20 characters is refused.
                     string error = null;

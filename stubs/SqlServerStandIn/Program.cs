@@ -9,7 +9,7 @@ using System.Text.Json;
 using Npgsql;
 using SqlServerStandIn;
 
-var ajustes = JsonDocument.Parse(File.ReadAllText(args[0])).RootElement;
+var ajustes = JsonDocument.Parse(File.ReadAllText(args[0]), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).RootElement;
 var carpeta = Path.GetDirectoryName(Path.GetFullPath(args[0]));
 var cadena = ajustes.GetProperty("Postgres").GetString();
 var bases = ajustes.GetProperty("Bases").EnumerateArray().Select(b => b.GetString()).ToList();
