@@ -17,17 +17,15 @@ namespace Privenex.Tests
 
         public static int Ejecutar(string sql, params object[] valores)
         {
-            using (var cnn = new SqlConnection(Cadena))
-            using (var cmd = new SqlCommand(sql, cnn))
-            {
-                for (int i = 0; i < valores.Length; i++)
-                    cmd.Parameters.AddWithValue("@p" + i, valores[i]);
-                cnn.Open();
-                return cmd.ExecuteNonQuery();
-            }
+            return (int)Correr(sql, valores, cmd => cmd.ExecuteNonQuery());
         }
 
         public static object Valor(string sql, params object[] valores)
+        {
+            return Correr(sql, valores, cmd => cmd.ExecuteScalar());
+        }
+
+        static object Correr(string sql, object[] valores, Func<SqlCommand, object> accion)
         {
             using (var cnn = new SqlConnection(Cadena))
             using (var cmd = new SqlCommand(sql, cnn))
@@ -35,7 +33,7 @@ namespace Privenex.Tests
                 for (int i = 0; i < valores.Length; i++)
                     cmd.Parameters.AddWithValue("@p" + i, valores[i]);
                 cnn.Open();
-                return cmd.ExecuteScalar();
+                return accion(cmd);
             }
         }
 
