@@ -21,7 +21,7 @@ namespace Privenex.Tests
         }
 
         /// <summary>Answers the next suffix dialog with each text in turn, pressing OK after each.</summary>
-        static void Responder(Form padre, Action<InputBoxSufijos, TextBox, Button> alMostrarse)
+        static void Responder(Action<InputBoxSufijos, TextBox, Button> alMostrarse)
         {
             var reloj = new System.Windows.Forms.Timer { Interval = 100 };
             reloj.Tick += (s, e) =>
@@ -44,7 +44,7 @@ namespace Privenex.Tests
                     padre.Show();
                     var errores = new List<string>();
                     int ubicacion = 0, esperada = 0;
-                    Responder(padre, (dialogo, texto, ok) =>
+                    Responder((dialogo, texto, ok) =>
                     {
                         ubicacion = dialogo.Location.X;
                         esperada = Math.Min(padre.Location.X + padre.Width, Screen.PrimaryScreen.WorkingArea.Width - dialogo.Width - 50);
@@ -66,7 +66,7 @@ namespace Privenex.Tests
 
                     // Without soloDigitos the text comes back as typed; more than 20 characters is refused.
                     string error = null;
-                    Responder(padre, (dialogo, texto, ok) =>
+                    Responder((dialogo, texto, ok) =>
                     {
                         texto.Text = new string('X', 21);
                         ok.PerformClick();
@@ -79,7 +79,7 @@ namespace Privenex.Tests
                     Assert.Equal("No se pueden ingresar más de 20 caracteres", error);
 
                     // Cancel closes without checking the text.
-                    Responder(padre, (dialogo, texto, ok) => { texto.Text = "(("; ((Button)dialogo.Controls["botonCancelar"]).PerformClick(); });
+                    Responder((dialogo, texto, ok) => { texto.Text = "(("; ((Button)dialogo.Controls["botonCancelar"]).PerformClick(); });
                     Assert.Equal(DialogResult.Cancel, InputBoxSufijos.Mostrar(padre, "Sufijo AA", "Marca", out cadena));
                 }
             });

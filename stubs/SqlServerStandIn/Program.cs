@@ -52,7 +52,7 @@ using (var pg = new NpgsqlConnection(cadena))
         cmd.ExecuteNonQuery();
     }
     foreach (var script in args.Skip(1).Prepend(Path.Combine(carpeta, ajustes.GetProperty("Esquema").GetString())))
-        foreach (var sentencia in TSql.Traducir(File.ReadAllText(script), []))
+        foreach (var sentencia in TSql.Traducir(File.ReadAllText(script), [], out _))
             Correr(sentencia);
 }
 

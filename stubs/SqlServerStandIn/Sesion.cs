@@ -219,8 +219,7 @@ class Sesion(TcpClient cliente, string cadenaPostgres)
         bool error = false;
         try
         {
-            var originales = TSql.Nombres(sql);
-            foreach (var sentencia in TSql.Traducir(sql, nombres))
+            foreach (var sentencia in TSql.Traducir(sql, nombres, out var originales))
             {
                 using var cmd = new NpgsqlCommand(sentencia, pg, tx);
                 for (int i = 0; i < valores.Count; i++)
@@ -356,7 +355,7 @@ class Salida
         }
         if (t == typeof(string))
         {
-            var b = Encoding.Unicode.GetBytes(v is DateTime or decimal ? Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture) : v.ToString());
+            var b = Encoding.Unicode.GetBytes(Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture));
             Int(b.Length, 8);
             if (b.Length > 0) { Int(b.Length, 4); Bytes(b); }
             Int(0, 4);

@@ -20,14 +20,19 @@ static class TSql
     /// <summary>
     /// Translates one batch into PostgreSQL statements. Parameters named @x become $n by their
     /// position in <paramref name="parametros"/>, compared without regard to case.
+    /// <paramref name="nombres"/> gives the original spelling of every name, by its lower-case form.
     /// </summary>
-    public static List<string> Traducir(string sql, IList<string> parametros)
+    public static List<string> Traducir(string sql, IList<string> parametros, out Dictionary<string, string> nombres)
     {
         // The identity read-back that follows Entity Framework's inserts becomes RETURNING.
         sql = Regex.Replace(sql, @"\s+SELECT\s+(.+?)\s+FROM\s+.+?\s+WHERE\s+@@ROWCOUNT\s*>\s*0\s+AND\s+.+?\s*=\s*scope_identity\(\)",
             m => " RETURNING " + m.Groups[1].Value, RegexOptions.IgnoreCase | RegexOptions.Singleline);
         sql = Regex.Replace(sql, @"serverproperty\s*\(\s*N?'EngineEdition'\s*\)", "3", RegexOptions.IgnoreCase);
         var t = Tokenizar(sql);
+        nombres = new Dictionary<string, string>();
+        foreach (var k in t)
+            if (k.Tipo == 'w' || k.Tipo == 'b')
+                nombres.TryAdd(k.Texto.ToLowerInvariant(), k.Texto);
         var r = new List<Tok>();
         for (int i = 0; i < t.Count; i++)
         {
@@ -96,16 +101,6 @@ static class TSql
         }
         Agregar(sentencias, actual);
         return sentencias;
-    }
-
-    /// <summary>Original spelling of every name in the batch, by its lower-case form.</summary>
-    public static Dictionary<string, string> Nombres(string sql)
-    {
-        var d = new Dictionary<string, string>();
-        foreach (var k in Tokenizar(sql))
-            if (k.Tipo == 'w' || k.Tipo == 'b')
-                d.TryAdd(k.Texto.ToLowerInvariant(), k.Texto);
-        return d;
     }
 
     static void Agregar(List<string> sentencias, StringBuilder actual)
