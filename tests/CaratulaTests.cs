@@ -8,7 +8,8 @@ namespace Privenex.Tests
     public class CaratulaTests
     {
         /// <summary>
-        /// Chapter 61: every position needs a brand (AA); 6109.10.00.100 also needs a model (AB).
+        /// Chapter 61: every position needs a brand (AA); 6109.10.00.100 also needs a model (AB),
+        /// 6109.10.00.000 a fibre (AE) and an article (AI).
         /// Statistical unit 07; 6109.20.00.100 is counted in kilograms (01).
         /// </summary>
         static CaratulaTests()
@@ -17,8 +18,11 @@ namespace Privenex.Tests
             Bd.Unidad("07");
             Bd.Ncm("6109.10.00", "100", "A", "07");
             Bd.Ncm("6109.20.00", "100", "B", "01");
+            Bd.Ncm("6109.10.00", "000", "A", "07");
             Bd.Sufijo("61  .  .  .   ", "AA00");
             Bd.Sufijo("6109.10.00.100", "AB00");
+            Bd.Sufijo("6109.10.00.000", "AE00");
+            Bd.Sufijo("6109.10.00.000", "AI00");
         }
 
         static ArticuloExcel Articulo(int linea, string ncm, string unidad = "07", decimal cantidad = 10, decimal total = 100, string marca = "ACME", string modelo = "X1")
@@ -42,7 +46,10 @@ namespace Privenex.Tests
         public void ValidarCaratula_ArmaSufijosUnidadesYEstados()
         {
             var caratula = Caratula(Articulo(1, "61091000100"), Articulo(2, "9999.99.99.999Z"), Articulo(3, "6109.10.00.100A", unidad: null), Articulo(4, "6109.10.00.100A", marca: null),
-                Articulo(5, "6109.10.00.100A", unidad: "01", cantidad: 3), Articulo(6, null));
+                Articulo(5, "6109.10.00.100A", unidad: "01", cantidad: 3), Articulo(6, null), Articulo(7, "6109.10.00.000A"));
+            caratula.Articulos.Last().SufijosCompletoSeleccionado = true;
+            caratula.Articulos.Last().SufijoAE = "VERDE";
+            caratula.Articulos.Last().SufijoAI = "T401";
             var progreso = new Progreso();
             AccesoDatos.ValidarCaratula(false, null, caratula, progreso);
 
@@ -63,8 +70,11 @@ namespace Privenex.Tests
             Assert.Equal(3m, a[5].KgNeto);
             Assert.Equal(EstadoArticulo.ErrorFaltaCantEst.Codigo, a[5].EstadoArticulo);
             Assert.Equal(EstadoArticulo.ErrorNcm.Codigo, a[6].EstadoArticulo);
-            Assert.Equal(6, progreso.Maximo);
-            Assert.Equal(6, progreso.Valor);
+            // With the full suffix column chosen, the partial columns fill the families in place.
+            Assert.Equal("AA(ACME)-AE(VERDE)-AI(T401)-", a[7].Sufijos);
+            Assert.Equal("OK", a[7].EstadoArticulo);
+            Assert.Equal(7, progreso.Maximo);
+            Assert.Equal(7, progreso.Valor);
         }
 
         [Fact]
@@ -73,7 +83,9 @@ namespace Privenex.Tests
             var catalogo = Bd.Nuevo("CC");
             AccesoDatos.CrearCatalogo(catalogo, "Cruce", null);
             Bd.Ejecutar("INSERT INTO catarticulos (IdCatalogo, IDARTICULO, ncm, descripcion, IdUnidad, Sufijos, codigoean) VALUES (@p0, 'ART1', '6109.20.00.100B', N'Remera', '01', 'AA(VIEJA)-', 'EAN1')", catalogo);
-            var caratula = Caratula(Articulo(1, null, unidad: null, cantidad: 4, marca: "NUEVA"), Articulo(2, "6109.20.00.100B"));
+            Bd.Ejecutar("INSERT INTO catarticulos (IdCatalogo, IDARTICULO, ncm, IdUnidad, Sufijos) VALUES (@p0, 'T200', '6109.10.00.000A', '07', 'AE(AZUL)-AI()-')", catalogo);
+            var caratula = Caratula(Articulo(1, null, unidad: null, cantidad: 4, marca: "NUEVA"), Articulo(2, "6109.20.00.100B"), Articulo(3, null, unidad: null));
+            caratula.Articulos.Last().ArticuloNro = "T200";
             AccesoDatos.ValidarCaratula(true, catalogo, caratula, new Progreso());
 
             var a = caratula.Articulos.ToDictionary(x => x.LineaNro);
@@ -87,6 +99,9 @@ namespace Privenex.Tests
             Assert.Equal("OK", a[1].EstadoArticulo);
             Assert.Equal(catalogo, a[2].CatalogoNro);
             Assert.Equal((string)EstadoNCM.Archivo, a[2].EstadoNCM);
+            // The catalog's empty AI pair is filled with the article number.
+            Assert.Equal("AA(ACME)-AE(AZUL)-AI(T200)-", a[3].Sufijos);
+            Assert.Equal("OK", a[3].EstadoArticulo);
         }
 
         [Fact]
@@ -167,6 +182,7 @@ namespace Privenex.Tests
             caratula.AgregarArtsNuevosAlCatalogo = true;
             caratula.ActualizarArtsDelCatalogo = true;
             foreach (var a in caratula.Articulos) a.Descripcion = "Nueva";
+            caratula.Articulos.First().FechaEmbarque = new DateTime(2024, 3, 15);
             AccesoDatos.ValidarCaratula(false, catalogo, caratula, new Progreso());
             AccesoDatos.CrearCaratulaExcelEnBaseDeDatos(caratula, new Progreso());
             var interno = caratula.InternoNro;
@@ -178,6 +194,7 @@ namespace Privenex.Tests
             Assert.Equal(2, progreso.Valor);
             Assert.Equal(110m, Convert.ToDecimal(Bd.Valor("SELECT fobdivisas FROM caratula WHERE interno = @p0", interno)));
             Assert.Equal(1, Convert.ToInt32(Bd.Valor("SELECT idempresa FROM caratula WHERE interno = @p0", interno)));
+            Assert.Equal("15/03/2024", Bd.Valor("SELECT fechaembarque FROM caratula WHERE interno = @p0", interno));
             Assert.Equal(3.3333m, Convert.ToDecimal(Bd.Valor("SELECT Preciounitario FROM subitems WHERE interno = @p0 AND IDARTICULO = 'ART2'", interno)));
             Assert.Equal("AA(ACME)-AB(X1)-", Bd.Valor("SELECT SUFIJOS FROM subitems WHERE interno = @p0 AND IDARTICULO = 'ART1'", interno));
             // New article added to the catalog, the existing one updated.
@@ -219,6 +236,10 @@ namespace Privenex.Tests
             var segunda = Caratula(Articulo(1, "6109.10.00.100A"));
             segunda.Articulos.Single().Filler = "F9";
             segunda.Articulos.Single().ArticuloNro = "ART9";
+            // Sheet numbers in the order of their key.
+            segunda.InternoNro = segunda.Articulos.Single().InternoNro = segunda.Campos.Single().InternoNro = primera.InternoNro + "B";
+            primera.Articulos.First().FechaEmbarque = new DateTime(2024, 3, 15);
+            primera.Articulos.First().FechaArribo = new DateTime(2024, 4, 1);
             foreach (var c in new[] { primera, segunda })
             {
                 c.AgregarArtsNuevosAlCatalogo = true;
@@ -233,7 +254,11 @@ namespace Privenex.Tests
             Assert.True(AccesoDatos.CaratulaSintiaYaFueEnviada(interno));
             Assert.Equal(3L, Convert.ToInt64(Bd.Valor("SELECT COUNT(*) FROM subitems WHERE interno = @p0", interno)));
             Assert.Equal("F9", Bd.Valor("SELECT ITFILLER FROM subitems WHERE interno = @p0 AND IDARTICULO = 'ART9'", interno));
-            Assert.Equal(2L, Convert.ToInt64(Bd.Valor("SELECT COUNT(*) FROM subitems WHERE interno = @p0 AND ITFILLER IN ('1', '2')", interno)));
+            // Dates and filler numbers follow the sheets' line order.
+            Assert.Equal("15/03/2024", Bd.Valor("SELECT fechaembarque FROM caratula WHERE interno = @p0", interno));
+            Assert.Equal(new DateTime(2024, 4, 1), Bd.Valor("SELECT DJAI_FECHA_ARRIB_APROX FROM caratula WHERE interno = @p0", interno));
+            Assert.Equal("1", Bd.Valor("SELECT ITFILLER FROM subitems WHERE interno = @p0 AND IDARTICULO = 'ART1'", interno));
+            Assert.Equal("2", Bd.Valor("SELECT ITFILLER FROM subitems WHERE interno = @p0 AND IDARTICULO = 'ART2'", interno));
             Assert.Equal(3L, Convert.ToInt64(Bd.Valor("SELECT COUNT(*) FROM catarticulos WHERE IdCatalogo = @p0", catalogo)));
             Assert.Equal("Nueva", Bd.Valor("SELECT descripcion FROM catarticulos WHERE IdCatalogo = @p0 AND IDARTICULO = 'ART1'", catalogo));
         }

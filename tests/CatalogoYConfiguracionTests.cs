@@ -18,7 +18,7 @@ namespace Privenex.Tests
             Bd.Sufijo("62  .  .  .   ", "AA00");
             Bd.Sufijo("6209.10.00.100", "AE00");
             Bd.Ejecutar("INSERT INTO Intervenciones (Nombre) VALUES (N'ANMAT'); INSERT INTO Intervenciones (Nombre) VALUES (N'SENASA')");
-            Bd.Ejecutar("INSERT INTO informacion (Id, Descripcion) VALUES ('COLOR', N'Color')");
+            Bd.Ejecutar("INSERT INTO informacion (Id, Descripcion) VALUES ('COLOR', N'Color'); INSERT INTO informacion (Id, Descripcion) VALUES ('COMPOSICION', N'Composicion')");
         }
 
         static ArticuloCargaMasiva Fila(string articulo, string ncm, string marca = null, string sufijos = null, string color = null, params string[] intervenciones)
@@ -50,12 +50,14 @@ namespace Privenex.Tests
             Assert.Equal("Rojo", Bd.Valor("SELECT valor FROM articulo_informacion WHERE idcatalogo = @p0 AND idarticulo = 'A1' AND ID = 'COLOR'", catalogo));
             Assert.Equal(1L, Convert.ToInt64(Bd.Valor("SELECT COUNT(*) FROM IntervencionesCatarticulos WHERE IdCatalogo = @p0", catalogo)));
 
-            // A second load updates the article: a blank extra value deletes it, interventions are only added.
+            // A second load updates the article: a blank extra value deletes it, a new one takes its
+            // description from informacion, interventions are only added.
             var otra = Fila("A1", "6209.10.00.100C", color: "", intervenciones: new[] { "ANMAT", "SENASA" });
             otra.Descripcion = "Camisa nueva";
-            AccesoDatos.ActualizarCatalogoCargaMasiva(catalogo, false, new[] { otra }, campos, new Progreso());
+            otra.InformacionAdicional["COMPOSICION"] = "Algodon";
+            AccesoDatos.ActualizarCatalogoCargaMasiva(catalogo, false, new[] { otra }, campos.Append(CamposSeleccionCargaMasiva.InfoAd_Composicion), new Progreso());
             Assert.Equal("Camisa nueva", Bd.Valor("SELECT descripcion FROM catarticulos WHERE IdCatalogo = @p0 AND IDARTICULO = 'A1'", catalogo));
-            Assert.Equal(0L, Convert.ToInt64(Bd.Valor("SELECT COUNT(*) FROM articulo_informacion WHERE idcatalogo = @p0", catalogo)));
+            Assert.Equal("Composicion", Bd.Valor("SELECT descripcion FROM articulo_informacion WHERE idcatalogo = @p0", catalogo));
             Assert.Equal(2L, Convert.ToInt64(Bd.Valor("SELECT COUNT(*) FROM IntervencionesCatarticulos WHERE IdCatalogo = @p0", catalogo)));
         }
 

@@ -93,7 +93,8 @@ namespace Privenex.Tests
             Bd.Ejecutar("INSERT INTO sta (id) VALUES ('IC04'); INSERT INTO sta (id) VALUES ('EC01')");
             Bd.Ejecutar("INSERT INTO ALPHAGENERICA.dbo.Agentes (Generadorid, Nombre) VALUES (7, N'Zeta SA'); INSERT INTO ALPHAGENERICA.dbo.Agentes (Generadorid, Nombre) VALUES (8, N'Alfa SA'); INSERT INTO ALPHAGENERICA.dbo.Agentes (Generadorid, Nombre) VALUES (9, N'Sin autorizar')");
             Bd.Ejecutar("INSERT INTO ALPHAGENERICA.dbo.Empresas_Autorizadas (Id_Agente) VALUES (7); INSERT INTO ALPHAGENERICA.dbo.Empresas_Autorizadas (Id_Agente) VALUES (8); INSERT INTO ALPHAGENERICA.dbo.Empresas_Autorizadas (Id_Agente) VALUES (8)");
-            Bd.Ejecutar("INSERT INTO PrivenexSeguimiento.dbo.SeguimientoOperaciones (Carpeta) VALUES (N'JBA-1')");
+            foreach (var carpeta in new[] { "JBA-3", "JBA-1", "JBA-2" })
+                Bd.Ejecutar("INSERT INTO PrivenexSeguimiento.dbo.SeguimientoOperaciones (Carpeta) VALUES (@p0)", carpeta);
             Bd.Ejecutar("INSERT INTO CampoExcel (Campo, Habilitado) VALUES ('NCM', 1); INSERT INTO CampoExcel (Campo, Habilitado) VALUES ('Marca', 0)");
 
             Assert.Contains(AccesoDatos.BuscarUnidades(), u => u.id == "07");
@@ -115,7 +116,8 @@ namespace Privenex.Tests
             {
                 Bd.Ejecutar("INSERT INTO master.dbo.sysdatabases ([name]) VALUES ('ALPHAGENERICA')");
             }
-            Assert.Contains(AccesoDatos.BuscarTodosLosInternosJBADisponibles(ListSortDirection.Ascending), o => o.Carpeta == "JBA-1");
+            Assert.Equal(new[] { "JBA-1", "JBA-2", "JBA-3" }, AccesoDatos.BuscarTodosLosInternosJBADisponibles(ListSortDirection.Ascending).Select(o => o.Carpeta));
+            Assert.Equal(new[] { "JBA-3", "JBA-2", "JBA-1" }, AccesoDatos.BuscarTodosLosInternosJBADisponibles(ListSortDirection.Descending).Select(o => o.Carpeta));
             // Only enabled fields, plus the empty choice first.
             var campos = AccesoDatos.CamposHabilitados().Select(c => c.Key).ToList();
             Assert.Equal(new Enum[] { CamposSeleccion.Ninguno, CamposSeleccion.NCM }, campos);

@@ -61,6 +61,10 @@ namespace Privenex.Tests
             Assert.Equal(144m, ConversorUnidadMedida.ObtenerEscala("07", "54"));
             Assert.Equal(0.001m, ConversorUnidadMedida.ObtenerEscala("29", "01"));
             Assert.Equal(1000m, ConversorUnidadMedida.ObtenerEscala("02", "17"));
+            Assert.Equal(1000m, ConversorUnidadMedida.ObtenerEscala("14", "01"));
+            Assert.Equal(0.001m, ConversorUnidadMedida.ObtenerEscala("01", "14"));
+            Assert.Equal(10m, ConversorUnidadMedida.ObtenerEscala("02", "20"));
+            Assert.Equal(0.000001m, ConversorUnidadMedida.ObtenerEscala("04", "05"));
             Assert.Equal(1m, ConversorUnidadMedida.ObtenerEscala("ZZ", "ZZ"));
             var e = Assert.Throws<Exception>(() => ConversorUnidadMedida.ObtenerEscala("07", "01"));
             Assert.Equal("No hay conversion entre las unidades 07 y 01", e.Message);

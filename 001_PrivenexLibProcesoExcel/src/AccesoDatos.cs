@@ -1182,6 +1182,8 @@ namespace Privenex.LibProcesoExcel
                 }
                 if (!string.IsNullOrWhiteSpace(articulo.SufijoAC))
                     valorSufijosActual = IngresarValorDeSufijo2LetrasEnSufijos("AC", articulo.SufijoAC, valorSufijosActual, sufijosDistintos);
+                if (!string.IsNullOrWhiteSpace(articulo.SufijoAE))
+                    valorSufijosActual = IngresarValorDeSufijo2LetrasEnSufijos("AE", articulo.SufijoAE, valorSufijosActual, sufijosDistintos);
                 if (!string.IsNullOrWhiteSpace(articulo.SufijoAF))
                     valorSufijosActual = IngresarValorDeSufijo2LetrasEnSufijos("AF", articulo.SufijoAF, valorSufijosActual, sufijosDistintos);
                 if (!string.IsNullOrWhiteSpace(articulo.SufijoAG))
@@ -1835,7 +1837,7 @@ namespace Privenex.LibProcesoExcel
                             IdCatalogo = catArticulo.IdCatalogo,
                             IdArticulo = catArticulo.IDARTICULO,
                             IdInformacionAdicional = nombreInfoAd,
-                            DescripcionInformacionAdicional = nombreInfoAd,
+                            DescripcionInformacionAdicional = listaInformacionAdicional.FirstOrDefault(i => i.Id == nombreInfoAd)?.Descripcion,
                             Valor = valorInfoAd
                         });
                     }
@@ -1891,11 +1893,10 @@ namespace Privenex.LibProcesoExcel
             if (sufijosActual == null)
                 sufijosActual = "";
 
-            // Only a non-empty value matches "XX(...)", because the pattern requires at least one
-            // character before ')'. An existing empty pair "XX()" is therefore not replaced in
-            // place. When a value exists, only the text between the parentheses of the first match
-            // is swapped. For example, AB with "Z9" turns "AA(S)-AB(X1)-" into "AA(S)-AB(Z9)-".
-            var valorMatch = Regex.Match(sufijosActual, sufijo + @"\(([^)]+)\)");
+            // An existing pair "XX(...)", empty or not, is filled in place: only the text between
+            // the parentheses of the first match is swapped. For example, AB with "Z9" turns
+            // "AA(S)-AB(X1)-" into "AA(S)-AB(Z9)-".
+            var valorMatch = Regex.Match(sufijosActual, sufijo + @"\(([^)]*)\)");
             if (valorMatch.Success)
             {
                 var inicio = valorMatch.Groups[1].Index;
@@ -2249,7 +2250,7 @@ namespace Privenex.LibProcesoExcel
                             inter.Carpeta = Convert.ToString(dr["Carpeta"]);
                             ops.Add(inter);
                         }
-                        return ops;
+                        return direccion == ListSortDirection.Descending ? ops.OrderByDescending(o => o.Carpeta).ToList() : ops.OrderBy(o => o.Carpeta).ToList();
                     }
                 }
             }
@@ -2276,7 +2277,7 @@ namespace Privenex.LibProcesoExcel
             using (var ctx = new ContextoDB(ConnectionString))
             using (var transaccion = ctx.Database.BeginTransaction(System.Data.IsolationLevel.ReadCommitted))
             {
-                articulos = ctx.ArticulosExcel.Include(a => a.Caratula).Where(a => nrosInternos.Contains(a.Caratula.InternoNro)).ToList();
+                articulos = ctx.ArticulosExcel.Include(a => a.Caratula).Where(a => nrosInternos.Contains(a.Caratula.InternoNro)).OrderBy(a => a.InternoNro).ThenBy(a => a.LineaNro).ToList();
                 int progreso = 0;
                 int total = articulos.Count();
                 dialogo.SetMaximo(total);
@@ -2611,6 +2612,7 @@ namespace Privenex.LibProcesoExcel
             using (var transaccion = ctx.Database.BeginTransaction(System.Data.IsolationLevel.ReadCommitted))
             {
                 car = ctx.CaratulasExcel.Where(c => c.InternoNro == nroInterno).Include("Articulos").First();
+                car.Articulos = car.Articulos.OrderBy(a => a.LineaNro).ToList();
                 // A sheet without articles is refused before anything is deleted.
                 if (!car.Articulos.Any())
                     throw new System.InvalidOperationException("No hay artículos en la carátula");

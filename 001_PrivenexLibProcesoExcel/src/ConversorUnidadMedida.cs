@@ -18,19 +18,19 @@ namespace Privenex.LibProcesoExcel
         private static readonly Dictionary<string, decimal> escalasMasa = new Dictionary<string, decimal> {
             { "29", 1000M }, //Quilogramo Bruto - 1000 kg
             { "01", 1M }, //Kilogramo
-            { "14", 0M }, //Gramo - 0.001 KG
-            { "41", 0M }, //Miligramo - 0.000001 KG
-            { "33", 0M }, //KILATE - (0.2 gramos) - 0.0002 KG
-            { "34", 0M }, //Tonelada Métrica - (1000 kg)
-            { "35", 0M }, //Tonelada Larga - (1016.05 kg)
+            { "14", 0.001M }, //Gramo - 0.001 KG
+            { "41", 0.000001M }, //Miligramo - 0.000001 KG
+            { "33", 0.0002M }, //KILATE - (0.2 gramos) - 0.0002 KG
+            { "34", 1000M }, //Tonelada Métrica - (1000 kg)
+            { "35", 1016.05M }, //Tonelada Larga - (1016.05 kg)
         };
 
         //Longitud
         private static readonly Dictionary<string, decimal> escalasLongitud = new Dictionary<string, decimal> {
             { "17", 1000M }, //Metro Lineal - (1.000 mm)
             { "02", 1M }, //mm
-            { "20", 0M }, //Centímetro - (10 mm)
-            { "15", 0M }, //Kilómetro - (1.000.000 mm)
+            { "20", 10M }, //Centímetro - (10 mm)
+            { "15", 1000000M }, //Kilómetro - (1.000.000 mm)
         };
 
         //Area
@@ -44,9 +44,9 @@ namespace Privenex.LibProcesoExcel
             { "31", 1000000M }, //Kilómetro Cúbico - (1.000.000 m3)
             { "30", 1000M }, //Hectómetro Cúbico - (1.000 m3)
             { "04", 1M }, //Metro Cúbico
-            { "18", 0M }, //Decámetro Cúbico - (0.001 m3)
-            { "05", 0M }, //Centímetro Cúbico - (0.000001 m3)
-            { "27", 0M }, //Litro A' Veinte Grados - (0.000001 m3)
+            { "18", 0.001M }, //Decámetro Cúbico - (0.001 m3)
+            { "05", 0.000001M }, //Centímetro Cúbico - (0.000001 m3)
+            { "27", 0.000001M }, //Litro A' Veinte Grados - (0.000001 m3)
             { "47", 0M }, //Metros cúbicos por cien (m3/100)
             { "16", 0M }, //V.A.L.
         };
