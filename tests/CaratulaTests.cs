@@ -128,6 +128,9 @@ namespace Privenex.Tests
             AccesoDatos.CantidadArticulos(interno, out int artsOK, out int artsErr, out int total, out decimal monto, out decimal kg);
             Assert.Equal(new[] { 1, 1, 2 }, new[] { artsOK, artsErr, total });
             Assert.Equal(150m, monto);
+            // A number with no articles totals zero.
+            AccesoDatos.CantidadArticulos("SIN" + interno, out artsOK, out artsErr, out total, out monto, out kg);
+            Assert.Equal(new[] { 0m, 0m }, new[] { monto, kg });
 
             // Storing a sheet with the same number replaces the old one and its articles.
             var nueva = Caratula(Articulo(1, "6109.10.00.100A"));

@@ -103,7 +103,7 @@ namespace Privenex.Tests
             Assert.False(AccesoDatos.ExisteUnidad("ZZ"));
             Assert.Contains(AccesoDatos.BuscarPaises(), p => p.id == "9X");
             Assert.Equal("9X", AccesoDatos.BuscarPais("9X").id);
-            Assert.Equal("Usado - 9", AccesoDatos.BuscarEstadosMercaderia().Single(e => e.id == "9").idConDescripcion);
+            Assert.Equal("9 - Usado", AccesoDatos.BuscarEstadosMercaderia().Single(e => e.id == "9").idConDescripcion);
             Assert.Equal(new[] { "EC01", "IC04" }, AccesoDatos.BuscarSubregimenes());
             Assert.Equal(new[] { "Alfa SA", "Zeta SA" }, AccesoDatos.BuscarEmpresas().Select(e => e.Nombre));
             // Without the ALPHAGENERICA database there are no companies.

@@ -65,6 +65,7 @@ namespace Privenex.Tests
             Assert.Equal(0.001m, ConversorUnidadMedida.ObtenerEscala("01", "14"));
             Assert.Equal(10m, ConversorUnidadMedida.ObtenerEscala("02", "20"));
             Assert.Equal(0.000001m, ConversorUnidadMedida.ObtenerEscala("04", "05"));
+            Assert.Equal(1000m, ConversorUnidadMedida.ObtenerEscala("27", "04"));
             Assert.Equal(1m, ConversorUnidadMedida.ObtenerEscala("ZZ", "ZZ"));
             var e = Assert.Throws<Exception>(() => ConversorUnidadMedida.ObtenerEscala("07", "01"));
             Assert.Equal("No hay conversion entre las unidades 07 y 01", e.Message);

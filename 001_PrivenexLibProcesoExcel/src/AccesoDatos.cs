@@ -112,8 +112,8 @@ namespace Privenex.LibProcesoExcel
                 totalArts = ctx.ArticulosExcel.Count(a => a.InternoNro == interno);
                 artsOK = ctx.ArticulosExcel.Count(a => a.InternoNro == interno && a.EstadoArticulo == "OK");
                 artsConErrores = ctx.ArticulosExcel.Count(a => a.InternoNro == interno && a.EstadoArticulo != "OK");
-                montoTotal = ctx.ArticulosExcel.Where(a => a.InternoNro == interno).Sum(a => a.Total);
-                kgNetoTotal = ctx.ArticulosExcel.Where(a => a.InternoNro == interno).Sum(a => a.KgNeto);
+                montoTotal = ctx.ArticulosExcel.Where(a => a.InternoNro == interno).Sum(a => (decimal?)a.Total) ?? 0;
+                kgNetoTotal = ctx.ArticulosExcel.Where(a => a.InternoNro == interno).Sum(a => (decimal?)a.KgNeto) ?? 0;
             }
         }
         public static List<string> BuscarSubregimenes()

@@ -46,7 +46,7 @@ namespace Privenex.LibProcesoExcel
             { "04", 1M }, //Metro Cúbico
             { "18", 0.001M }, //Decámetro Cúbico - (0.001 m3)
             { "05", 0.000001M }, //Centímetro Cúbico - (0.000001 m3)
-            { "27", 0.000001M }, //Litro A' Veinte Grados - (0.000001 m3)
+            { "27", 0.001M }, //Litro A' Veinte Grados - (0.001 m3)
             { "47", 0M }, //Metros cúbicos por cien (m3/100)
             { "16", 0M }, //V.A.L.
         };

@@ -8,12 +8,12 @@ namespace Privenex.LibProcesoExcel
         public string Descripcion { get; set; }
         
         /// <summary>
-        /// Shows the description first and the id second, the reverse order of
+        /// Shows the id first and the description second, the same order as
         /// catalogo.descripcionConId.
         /// </summary>
         public string idConDescripcion
         {
-            get { return this.Descripcion + " - " + this.id; }
+            get { return this.id + " - " + this.Descripcion; }
         }
     }
 }

@@ -54,8 +54,8 @@ namespace Privenex.ControlesPersonalisados
         }
 
         /// <summary>
-        /// Checks run in this order, so only the first failing rule is reported; the error is never
-        /// cleared, so it stays visible after a correction.
+        /// Checks run in this order, so only the first failing rule is reported; a valid entry
+        /// clears the error.
         /// </summary>
         private void ValidacionTextBox(Object sender, System.ComponentModel.CancelEventArgs e)
         {
@@ -83,6 +83,7 @@ namespace Privenex.ControlesPersonalisados
                 e.Cancel = true;
                 return;
             }
+            errorProvider1.SetError(textBox1, "");
         }
 
         private void botonOK_Click(Object sender, System.EventArgs e)
