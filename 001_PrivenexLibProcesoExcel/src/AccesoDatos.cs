@@ -682,10 +682,10 @@ namespace Privenex.LibProcesoExcel
                     articulo.CantidadEstadistica = articulo.CantidadDeclarada;
                 }
 
-                unidades UnidadEspecifica = ObtenerUnidadEspecificaDeNCM(nuevoNCM);
-                if (UnidadEspecifica != null)
+                unidades unidadEspecifica = ObtenerUnidadEspecificaDeNCM(nuevoNCM);
+                if (unidadEspecifica != null)
                 {
-                    articulo.UnidadEspecifica = UnidadEspecifica.id;
+                    articulo.UnidadEspecifica = unidadEspecifica.id;
                 }
             }
             articulo.Sufijos = nuevosSufijos;
@@ -1429,8 +1429,7 @@ namespace Privenex.LibProcesoExcel
                         // Invalid NCM path. The AC value is still written when the file code
                         // requires it, then the article is marked ErrorNcm. Progress is advanced
                         // before the continue so the bar still reaches the total.
-                        var nuevosSufijosAC = new string[0];
-                        nuevosSufijosAC = BuscarSufijosDistintos(articulo.NCM);
+                        var nuevosSufijosAC = BuscarSufijosDistintos(articulo.NCM);
                         if (nuevosSufijosAC.Contains("AC"))
                         {
                             if (!string.IsNullOrWhiteSpace(articulo.SufijoAC))
@@ -1738,11 +1737,11 @@ namespace Privenex.LibProcesoExcel
                                 {
                                     var currentValues = stateEntry.CurrentValues;
                                     message += "Datos de la fila donde se produjo el error: \n";
-                                    for (int iii = 0; iii < currentValues.FieldCount; iii++)
+                                    for (int i = 0; i < currentValues.FieldCount; i++)
                                     {
-                                        var name = currentValues.GetName(iii);
-                                        var value = currentValues[iii];
-                                        if (!currentValues.IsDBNull(iii))
+                                        var name = currentValues.GetName(i);
+                                        var value = currentValues[i];
+                                        if (!currentValues.IsDBNull(i))
                                         {
                                             message += "[" + name.ToUpper() + "]:" + (value?.ToString()) + "\n";
                                         }
@@ -1812,7 +1811,7 @@ namespace Privenex.LibProcesoExcel
                 // value deletes the stored entry. Otherwise the value is updated or added.
                 foreach (var campo in camposElegidos.Where(c => c.ToString().StartsWith("InfoAd_")))
                 {
-                    var nombreInfoAd = EnumHelper.GetDescription(campo).ToString().Substring("InfAd_".Length);
+                    var nombreInfoAd = EnumHelper.GetDescription(campo).Substring("InfAd_".Length);
                     string valorInfoAd;
                     articuloMasivo.InformacionAdicional.TryGetValue(nombreInfoAd, out valorInfoAd);
                     var borrarInfoAd = string.IsNullOrWhiteSpace(valorInfoAd);
@@ -2029,7 +2028,7 @@ namespace Privenex.LibProcesoExcel
             // leaves ncm3 empty.
             if (ncmSegmented[3].Length == 4)
             {
-                ncm3 = (ncmSegmented[3])[3].ToString();
+                ncm3 = ncmSegmented[3][3].ToString();
             }
             else
             {
@@ -2087,14 +2086,13 @@ namespace Privenex.LibProcesoExcel
         /// </summary>
         private static string[] ObtenerListaStringConsultaSufijos(string ncm)
         {
-            var ncmStrings = new[]
+            return new[]
             {
-                ncm.Substring(0, 2) + "  .  .  .   ",    
-                ncm.Substring(0, 5) + "  .  .   ",       
-                ncm.Substring(0, 8) + "  .   ",        
-                ncm.Substring(0, ncm.Length - 1) 
+                ncm.Substring(0, 2) + "  .  .  .   ",
+                ncm.Substring(0, 5) + "  .  .   ",
+                ncm.Substring(0, 8) + "  .   ",
+                ncm.Substring(0, ncm.Length - 1)
             };
-            return ncmStrings;
         }
         /// <summary>
         /// The SUFIDOS rows that apply to a code: those of its chapter, heading, subheading and
@@ -2292,7 +2290,7 @@ namespace Privenex.LibProcesoExcel
                     ctx.SaveChanges();
                 }
 
-                int numeroIntervencion = 1;
+                int numeroFiller = 1;
 
                 // The shipment and arrival dates come from the first article. First throws when
                 // the selected sheets have no articles.
@@ -2320,8 +2318,8 @@ namespace Privenex.LibProcesoExcel
                     // number.
                     if (string.IsNullOrWhiteSpace(articulo.Filler))
                     {
-                        item.ITFILLER = numeroIntervencion.ToString();
-                        numeroIntervencion++;
+                        item.ITFILLER = numeroFiller.ToString();
+                        numeroFiller++;
                     }
 
                     fobtotal += (decimal?)item.FOB ?? 0.0m;
@@ -2419,7 +2417,6 @@ namespace Privenex.LibProcesoExcel
                             {
                                 articuloCatalogo.ncm = articulo.NCM;
                             }
-                            articuloCatalogo.Sufijos = articulo.Sufijos;
                             articuloCatalogo.Sufijos = articulo.Sufijos;
                             articuloCatalogo.ArtKgUnitario = (double?)articulo.KgNetoUnitario;
                             articuloCatalogo.descripcion = articulo.Descripcion;
@@ -2588,10 +2585,10 @@ namespace Privenex.LibProcesoExcel
 
             using (var ctx = new ContextoDB(ConnectionString))
             {
-                var modeloVeijo = ctx.ModelosExcel.FirstOrDefault(m => m.Nombre == modelo.Nombre);
-                if (modeloVeijo != null)
+                var modeloViejo = ctx.ModelosExcel.FirstOrDefault(m => m.Nombre == modelo.Nombre);
+                if (modeloViejo != null)
                 {
-                    ctx.ModelosExcel.Remove(modeloVeijo);
+                    ctx.ModelosExcel.Remove(modeloViejo);
                 }
                 ctx.ModelosExcel.Add(modelo);
                 ctx.SaveChanges();
